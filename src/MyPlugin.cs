@@ -101,7 +101,7 @@ namespace SearchPlugin
 
             try
             {
-                HttpWebResponse response = http.GetResponse() as HttpWebResponse;
+                using HttpWebResponse response = http.GetResponse() as HttpWebResponse;
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.XmlResolver = null;
                 // XmlResolver is null, so a DTD or external entity reference in the response is
@@ -110,13 +110,22 @@ namespace SearchPlugin
                 XmlNamespaceManager ns = new XmlNamespaceManager(xmldoc.NameTable);
                 ns.AddNamespace("api", "http://schemas.microsoft.com/LiveSearch/2008/04/XML/element");
                 XmlNodeList errorList = xmldoc.DocumentElement.SelectNodes("./api:Errors/api:Error", ns);
-                DisplayResults(xmldoc.DocumentElement, ns);
+                // An error document has no web section: its messages are shown instead of results
+                foreach (XmlNode error in errorList)
+                {
+                    myHost.NotifyUser(error.SelectSingleNode("./api:Message", ns).InnerText);
+                }
+                if (errorList.Count == 0)
+                {
+                    DisplayResults(xmldoc.DocumentElement, ns);
+                }
             }
             catch (WebException ex)
             {
-                // Only the message is kept; the status code and the response of the WebException
-                // are lost, and the new exception leaves this method to the caller.
-                throw new Exception(ex.Message);
+                // A network failure or error status is shown to the user rather than thrown into the
+                // host, and an error status's response is released
+                ex.Response?.Close();
+                myHost.NotifyUser(ex.Message);
             }
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using SearchPlugin;
 using Xunit;
 
 namespace Tests
@@ -15,9 +14,9 @@ namespace Tests
         }
 
         // Runs the stand-in host as the start runs it, with the typed lines as its input
-        private static string[] RunHost(string input)
+        private static string[] RunHost(string input, int port = 18088)
         {
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:18088");
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
             StringWriter output = new StringWriter();
             Console.SetIn(new StringReader(input));
             Console.SetOut(output);
@@ -60,11 +59,15 @@ namespace Tests
         }
 
         [Fact]
-        public void UnreachableServiceThrowsPlainException()
+        public void ErrorDocumentShowsItsMessage()
         {
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:1");
-            Exception ex = Assert.Throws<Exception>(() => new MyPlugin().BeginSearch("irc", 4));
-            Assert.False(string.IsNullOrEmpty(ex.Message));
+            Assert.Equal(new string[] { "The query is empty" }, RunHost("/search  \n")[2..]);
+        }
+
+        [Fact]
+        public void UnreachableServiceIsShownAsANotice()
+        {
+            Assert.Contains("refused", Assert.Single(RunHost("/search irc\n", 1)[2..]));
         }
     }
 }

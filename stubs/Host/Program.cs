@@ -35,14 +35,7 @@ namespace Host
                 int space = line.IndexOf(' ');
                 string command = space < 0 ? line : line.Substring(0, space);
                 string commandArgs = space < 0 ? "" : line.Substring(space + 1);
-                try
-                {
-                    host.OnCommand(null, command, commandArgs);
-                }
-                catch (Exception ex)
-                {
-                    Console.WriteLine(ex.Message);
-                }
+                host.OnCommand(null, command, commandArgs);
             }
             plugin.Dispose();
         }

@@ -50,6 +50,8 @@ namespace SearchApi
 
             XElement response = new XElement(api + "SearchResponse", new XAttribute("Version", query["Version"]),
                 new XElement(api + "Query", new XElement(api + "SearchTerms", query["Query"])),
+                // A blank query is refused with an error document, which has no web section
+                words.Length == 0 ? new XElement(api + "Errors", new XElement(api + "Error", new XElement(api + "Message", "The query is empty"))) :
                 new XElement(web + "Web", new XElement(web + "Total", matches.Length), new XElement(web + "Offset", offset),
                     new XElement(web + "Results", matches.Skip(offset).Take(int.Parse(query["Web.Count"])).Select(page =>
                         new XElement(web + "WebResult", new XElement(web + "Url", page[0]), new XElement(web + "Description", page[1]))))));
