@@ -49,7 +49,7 @@ namespace SearchPlugin
             myHost.HookCommand(this, "/search", "/search [query]", "Starts a bing search");
 
             // Catches any command sent by AdiIRC to a hooked or plugin defined command
-            myHost.OnCommand += new Command(myHost_OnCommand);
+            myHost.OnCommand += myHost_OnCommand;
         }
 
 
@@ -64,10 +64,10 @@ namespace SearchPlugin
         {
             // The comparison ignores case, so "/SEARCH" also matches. Every other command is
             // passed over silently.
-            if ((string.Compare(Command, "/search", true) == 0))
+            if (string.Compare(Command, "/search", true) == 0)
             {
                 // Args is read without a null check, so a null Args would throw here.
-                if ((Args.Length == 0))
+                if (Args.Length == 0)
                 {
                     myHost.NotifyUser("Syntax is /search [query]");
                 }
